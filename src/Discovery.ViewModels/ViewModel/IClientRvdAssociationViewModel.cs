@@ -1,0 +1,22 @@
+using Discovery.BusinessLogic.Models;
+using Discovery.ViewModels.Forms;
+using ZalnoMex.Blazor.MVVM;
+
+namespace Discovery.ViewModels.ViewModel;
+public interface IClientRvdAssociationViewModel : IViewModel<RevendeurModel>, IWithFormViewModel
+{
+    event Func<RevendeurModel, Task> RvdAssociationSent;
+    event Func<Task> CancelAssociation;
+
+    //Fields and Data bindings
+    string FirstName { get; set; }
+    string LastName { get; set; }
+    string Email { get; set; }
+    string FirmName { get; set; }
+
+
+    //Methods
+    void Reset();
+    Task OnCancel();
+
+}
