@@ -2,7 +2,7 @@ using Discovery.BusinessLogic.Enumerations;
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Microsoft.AspNetCore.Components.Forms;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel;
 

@@ -7,7 +7,7 @@ using Discovery.BusinessLogic.Services;
 using PhoneNumbers;
 using System.ComponentModel.DataAnnotations;
 using Discovery.BusinessLogic.Services.PhoneService;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel;
 

@@ -2,7 +2,7 @@ using Discovery.BusinessLogic.Enumerations;
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.Dto.Saas;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 

@@ -4,7 +4,7 @@ using Discovery.BusinessLogic.Services;
 using Discovery.Dto.Enumerations;
 using Discovery.Dto.Helpers;
 using SubscriptionsDtos;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 using System.Collections;
 using System.Runtime.CompilerServices;
 

@@ -1,7 +1,7 @@
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using SubscriptionsDtos;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel
 {

@@ -6,7 +6,7 @@ using Discovery.ViewModels.Forms;
 using Discovery.ViewModels.ViewModel.Interface;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static Ebp.Authentification.Dtos.TierTypeExtensions;
+using static Privivan.Authentification.Dtos.TierTypeExtensions;
 
 namespace Discovery.ViewModels.ViewModel;
 

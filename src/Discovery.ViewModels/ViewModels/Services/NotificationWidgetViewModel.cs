@@ -1,6 +1,6 @@
 using Discovery.ViewModels.ViewModel.Interface;
 using Microsoft.AspNetCore.Components;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel;
 

@@ -1,7 +1,7 @@
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.ViewModels.ViewModel.Interface;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 using System;
 using System.Threading.Tasks;
 

@@ -1,9 +1,9 @@
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.ViewModels.ViewModel.Interface;
-using Ebp.Common.Paginate;
-using Ebp.Blazor.Components;
-using SwiiT.Blazor.MVVM;
+using Privivan.Common.Paginate;
+using Privivan.Blazor.Components;
+using ZalnoMex.Blazor.MVVM;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

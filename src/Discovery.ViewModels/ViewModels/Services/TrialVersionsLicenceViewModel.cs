@@ -1,6 +1,6 @@
 using Discovery.BusinessLogic.Models;
 using Discovery.ViewModels.ViewModel.Interface;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel;
 

@@ -1,8 +1,8 @@
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.BusinessLogic.Services.Saas;
-using Ebp.Common.Paginate;
-using SwiiT.Blazor.MVVM;
+using Privivan.Common.Paginate;
+using ZalnoMex.Blazor.MVVM;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

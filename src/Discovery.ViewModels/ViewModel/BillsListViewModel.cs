@@ -2,8 +2,8 @@ using System.ComponentModel;
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.Dto.Exports;
-using Ebp.Common.Paginate;
-using SwiiT.Blazor.MVVM;
+using Privivan.Common.Paginate;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel;
 
@@ -111,7 +111,7 @@ public class BillsListViewModel : ViewModelListBase<BillModel>, IBillsListViewMo
         return result;
     }
 
-    public async Task<ExportDataDto> ExportBillsAsync(ExportType exportType, Ebp.Common.Paginate.PaginateQuery query)
+    public async Task<ExportDataDto> ExportBillsAsync(ExportType exportType, Privivan.Common.Paginate.PaginateQuery query)
     {
         query.PageSize = int.MaxValue;
         return await billService.ExportBillsAsync(userService.PcfCode, exportType, query).ConfigureAwait(false);

@@ -2,8 +2,8 @@ using System.ComponentModel;
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.Dto.Exports;
-using Ebp.Common.Paginate;
-using SwiiT.Blazor.MVVM;
+using Privivan.Common.Paginate;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel;
 
@@ -86,7 +86,7 @@ public class CreditListViewModel : ViewModelListBase<CreditModel>, ICreditListVi
         return result;
     }
 
-    public async Task<ExportDataDto> ExportCreditsAsync(ExportType exportType, Ebp.Common.Paginate.PaginateQuery query)
+    public async Task<ExportDataDto> ExportCreditsAsync(ExportType exportType, Privivan.Common.Paginate.PaginateQuery query)
     {
         query.PageSize = int.MaxValue;
         return await _creditService.ExportCreditsAsync(_userService.PcfCode, exportType, query).ConfigureAwait(false);

@@ -5,7 +5,7 @@ using Discovery.BusinessLogic.Services.Saas;
 using Discovery.Dto.Licences;
 using Discovery.Dto.Saas;
 using Discovery.Dto.Www;
-using SwiiT.Blazor.MVVM;
+using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel.ConsoleSaas.CollabFolderAssignViewModel
 {
