@@ -84,16 +84,16 @@ public class BillsListViewModel : ViewModelListBase<BillModel>, IBillsListViewMo
 
         if (!string.IsNullOrWhiteSpace(StatusBill))
         {
-            query.Fields.Add(new Field("StatusBill", Condition.Equals, StatusBill.ToString()));
+            query.Fields.Add(new Field("StatusBill", Condition.Equal, StatusBill.ToString()));
         }
 
         if (!string.IsNullOrWhiteSpace(Typology))
         {
-            query.Fields.Add(new Field("Typology", Condition.Equals, Typology.ToString()));
+            query.Fields.Add(new Field("Typology", Condition.Equal, Typology.ToString()));
         }
         if (!string.IsNullOrWhiteSpace(PaymentMode))
         {
-            query.Fields.Add(new Field("PaymentMode", Condition.Equals, PaymentMode.ToString()));
+            query.Fields.Add(new Field("PaymentMode", Condition.Equal, PaymentMode.ToString()));
         }
 
         var result = await billService.GetBillsAsync(userService.PcfCode, query);

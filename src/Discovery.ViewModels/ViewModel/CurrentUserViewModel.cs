@@ -48,7 +48,7 @@ namespace Discovery.ViewModels.ViewModel
         public string PersonalInformationsUrl => PersonalInformationViewModel.ViewUrl(ContactId);
         public bool IsAuthenticated => _authenticationService.IsAuthenticated;
 
-        public bool IsAdminAuthentifiedUser => _userService.AuthentifiedUser.Profile == Profile.Admin.ToString();
+        public bool IsAdminAuthentifiedUser => _userService.AuthentifiedUser.Profile == Dto.Enumerations.Profile.Administrator.ToString();
 
         /// <summary>
         /// Only prospects should not be able to see their bil/subsciption informations

@@ -9,7 +9,7 @@ public interface ICreateUserViewModel : IViewModel<UserModel>, IWithFormViewMode
 
 
     event Func<UserModel, Task> UserCreated;
-    event Func<(string civility, string firstName, string lastName), Task> EmailAlreadyInUse;
+    event Func<(string firstName, string LastName, string email), Task> EmailAlreadyInUse;
 
     //Fields and Data bindings
     string Civility { get; set; }

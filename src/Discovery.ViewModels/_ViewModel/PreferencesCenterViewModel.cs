@@ -6,6 +6,7 @@ using Privivan.Blazor.Components.DataGrid;
 using Privivan.Common.Paginate;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
+using LocationChangingEventArgs = Discovery.BusinessLogic.Services.LocationChangingEventArgs;
 using SubscriptionsDtos.Tree;
 using ZalnoMex.Blazor.MVVM;
 using System;

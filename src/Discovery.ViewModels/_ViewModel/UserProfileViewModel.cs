@@ -7,6 +7,7 @@ using Discovery.ViewModels.Forms;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Routing;
+using LocationChangingEventArgs = Discovery.BusinessLogic.Services.LocationChangingEventArgs;
 using ZalnoMex.Blazor.MVVM;
 using System;
 using System.Collections.Generic;

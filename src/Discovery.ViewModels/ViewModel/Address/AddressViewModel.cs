@@ -117,7 +117,7 @@ namespace Discovery.ViewModels.ViewModel
         {
             if (firstRender && ((IWithFormViewModel)this).EditContext == null)
             {
-                throw new InvalidOperationException($"Vous devez fournir une valeur à la propriété '{nameof(((IWithFormViewModel)this).EditContext)}'." +
+                throw new InvalidOperationException($"Vous devez fournir une valeur à la propriété '{nameof(IWithFormViewModel.EditContext)}'." +
                                                     $"Propager le '{typeof(EditContext)}' associé à la vue.");
             }
             base.OnAfterRender(firstRender);

@@ -3,6 +3,7 @@ using Discovery.BusinessLogic.Services;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
+using LocationChangingEventArgs = Discovery.BusinessLogic.Services.LocationChangingEventArgs;
 using ZalnoMex.Blazor.MVVM;
 
 namespace Discovery.ViewModels.ViewModel

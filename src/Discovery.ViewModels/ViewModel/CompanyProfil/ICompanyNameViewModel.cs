@@ -11,6 +11,6 @@ public interface ICompanyNameViewModel : IViewModel<CompanyNameModel>
     bool IsCustomerManagement { get; set; }
     ContactUpdateModel ContactUpdateModel { get; set; }
     CompanyType CompanyType { get; set; }
-    Dictionary<string, (IBrowserFile, Downloader)> OldFiles { get; set; }
-    Dictionary<string, (IBrowserFile, Downloader)> NewestFiles { get; set; }
+    Dictionary<string, (IBrowserFile file, Downloader download)> OldFiles { get; set; }
+    Dictionary<string, (IBrowserFile file, Downloader download)> NewestFiles { get; set; }
 }

@@ -1,0 +1,9 @@
+namespace Discovery.BusinessLogic.Models;
+
+public class BillModel
+{
+}
+
+public class CreditModel
+{
+}

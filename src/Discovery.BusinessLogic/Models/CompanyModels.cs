@@ -1,0 +1,14 @@
+namespace Discovery.BusinessLogic.Models;
+
+public class CompanyNameModel
+{
+}
+
+public class ContactUpdateModel
+{
+}
+
+public class PersonalInformationModel
+{
+    public string CompanyName { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace Discovery.BusinessLogic.Models.ConsoleSaas.CollabDetails;
+
+public class CollabDetailsModel
+{
+}

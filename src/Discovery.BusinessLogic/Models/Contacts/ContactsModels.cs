@@ -1,0 +1,8 @@
+namespace Discovery.BusinessLogic.Models.Contacts;
+
+public enum ContactType
+{
+    Expert,
+    Ebp,
+    Rvd
+}

@@ -1,0 +1,9 @@
+namespace Discovery.BusinessLogic.Models;
+
+public class ContactsModel
+{
+}
+
+public class CallBackModel
+{
+}

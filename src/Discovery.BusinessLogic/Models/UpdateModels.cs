@@ -1,0 +1,46 @@
+namespace Discovery.BusinessLogic.Models;
+
+public class EmailModel
+{
+    public string ActualEmail { get; set; }
+    public string NewEmail { get; set; }
+    public string ActualPassword { get; set; }
+    public string ConfirmEmail { get; set; }
+
+    public void Reset()
+    {
+        NewEmail = null;
+        ActualPassword = null;
+        ConfirmEmail = null;
+    }
+}
+
+public class MobilePhoneModel
+{
+    public string ActualEmail { get; set; }
+    public string NewMobilePhone { get; set; }
+    public string ActualPassword { get; set; }
+    public string ConfirmMobilePhone { get; set; }
+
+    public void Reset()
+    {
+        NewMobilePhone = null;
+        ActualPassword = null;
+        ConfirmMobilePhone = null;
+    }
+}
+
+public class PasswordModel
+{
+    public string ActualEmail { get; set; }
+    public string ActualPassword { get; set; }
+    public string NewPassword { get; set; }
+    public string ConfirmNewPassword { get; set; }
+
+    public void Reset()
+    {
+        ActualPassword = null;
+        NewPassword = null;
+        ConfirmNewPassword = null;
+    }
+}

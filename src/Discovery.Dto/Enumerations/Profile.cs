@@ -1,0 +1,8 @@
+namespace Discovery.Dto.Enumerations;
+
+public enum Profile
+{
+    LeadAdmin,
+    Administrator,
+    User
+}

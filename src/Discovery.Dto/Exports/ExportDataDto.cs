@@ -1,0 +1,11 @@
+namespace Discovery.Dto.Exports;
+
+public enum ExportType
+{
+    Csv,
+    Excel
+}
+
+public class ExportDataDto
+{
+}

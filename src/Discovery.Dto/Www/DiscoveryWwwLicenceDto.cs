@@ -1,0 +1,9 @@
+namespace Discovery.Dto.Www;
+
+public class DiscoveryWwwLicenceDto
+{
+    public int LicenceNumero { get; set; }
+    public string ArticleLabel { get; set; }
+    public string ArticleCode { get; set; }
+    public string ArtShortName { get; set; }
+}

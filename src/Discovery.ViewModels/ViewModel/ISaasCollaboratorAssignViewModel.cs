@@ -1,0 +1,6 @@
+using Discovery.Dto.Saas;
+
+namespace Discovery.ViewModels.ViewModel;
+public interface ISaasCollaboratorAssignViewModel : IViewModelList<DiscoverySaasCollabAccessDto>
+{
+}

@@ -1,0 +1,4 @@
+namespace Discovery.ViewModels.ViewModel.UpdateViewModel;
+public interface IUpdateViewModel
+{
+}

@@ -1,0 +1,4 @@
+namespace Discovery.ViewModels.ViewModel.Interface;
+public interface IRightPanelViewModel : IViewModel<object>
+{
+}

@@ -1,0 +1,6 @@
+using Discovery.BusinessLogic.Models;
+
+namespace Discovery.ViewModels.ViewModel.Interface;
+public interface ISoftwareSetupViewModel : IViewModelList<SoftwareSetupModel>
+{
+}
