@@ -3,6 +3,9 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
 using Privivan.Common.Paginate;
 
+// EditContextExtensions keeps its validators in static, unsynchronized dictionaries.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Discovery.ViewModels.Tests;
 
 internal static class TestHelpers

@@ -9,9 +9,9 @@ public class EmailModel
 
     public void Reset()
     {
-        NewEmail = null;
-        ActualPassword = null;
-        ConfirmEmail = null;
+        NewEmail = string.Empty;
+        ActualPassword = string.Empty;
+        ConfirmEmail = string.Empty;
     }
 }
 
@@ -24,9 +24,9 @@ public class MobilePhoneModel
 
     public void Reset()
     {
-        NewMobilePhone = null;
-        ActualPassword = null;
-        ConfirmMobilePhone = null;
+        NewMobilePhone = string.Empty;
+        ActualPassword = string.Empty;
+        ConfirmMobilePhone = string.Empty;
     }
 }
 
@@ -39,8 +39,8 @@ public class PasswordModel
 
     public void Reset()
     {
-        ActualPassword = null;
-        NewPassword = null;
-        ConfirmNewPassword = null;
+        ActualPassword = string.Empty;
+        NewPassword = string.Empty;
+        ConfirmNewPassword = string.Empty;
     }
 }
