@@ -47,12 +47,12 @@ public class CreditListViewModel : ViewModelListBase<CreditModel>, ICreditListVi
 
         if (StartDateLocal != DateTime.MinValue)
         {
-            query.Fields.Add(new Field("StartDateLocal", Condition.GreaterThanOrEqual,
+            query.Fields.Add(new Field("StartDateUtc", Condition.GreaterThanOrEqual,
                 StartDateLocal.Date.ToUniversalTime().ToString("u")));
         }
         if (EndDateLocal != DateTime.MinValue)
         {
-            query.Fields.Add(new Field("EndDateLocal", Condition.LessThanOrEqual,
+            query.Fields.Add(new Field("EndDateUtc", Condition.LessThanOrEqual,
                 EndDateLocal.Date.AddHours(23).AddMinutes(59).AddSeconds(59).ToUniversalTime().ToString("u")));
         }
 

@@ -255,7 +255,7 @@ namespace Discovery.ViewModels.ViewModel
                 //Order Comptability, responsability civil, gestion commerciale, paie, exploitation agricole, controller plus
                 var BUI = ShortNameOrder.IndexOf(x?.ShortName.Substring(0, 3));
                 var ACC = ShortNameOrder.IndexOf(y?.ShortName.Substring(0, 3));
-                return BUI <= ACC ? 1 : -1;
+                return BUI.CompareTo(ACC);
             }
         }
 
