@@ -11,11 +11,12 @@ public class UserProfileViewModelTests
     private readonly IMediaQueriesService _mediaQueries = Substitute.For<IMediaQueriesService>();
     private Func<LocationChangingEventArgs, Task> _leaving;
 
-    private async Task<UserProfileViewModel> Create()
+    private async Task<UserProfileViewModel> Create(bool self = false)
     {
         var (navigation, userService) = (Substitute.For<INavigationService>(), Substitute.For<IUserService>());
         navigation.RegisterToLocationChanging("/profil-utilisateur/5", Arg.Do<Func<LocationChangingEventArgs, Task>>(h => _leaving = h));
         userService.CurrentUser.Returns(new UserModel { ContactId = 5, Profile = "User" });
+        userService.IsAuthentifiedUser(5).Returns(self);
         var vm = new UserProfileViewModel(navigation, userService, _loginService, _modalService, _mediaQueries) { ContactId = 5 };
         TestHelpers.GiveEditContext(vm);
         await vm.OnInitializedAsync();
@@ -38,6 +39,17 @@ public class UserProfileViewModelTests
         Assert.True(await vm.SaveAsync());
         _loginService.Received().UpdateCurrentUserInfo(Arg.Is<UserModel>(u => u == sent && u.Profile == "Administrator"));
         Assert.Equal(("Administrator", null, 1), (vm.Profile, vm.NewProfile, saved));
+    }
+
+    [Fact]
+    public async Task Ones_own_profile_is_saved_through_UpdateUser()
+    {
+        _loginService.UpdateUser(Arg.Any<UserModel>()).Returns(true);
+        var vm = await Create(self: true);
+
+        Assert.True(await vm.SaveAsync());
+        await _loginService.Received().UpdateUser(Arg.Is<UserModel>(u => u.Profile == "Administrator"));
+        await _loginService.DidNotReceiveWithAnyArgs().UpdateOtherUser(default, default);
     }
 
     [Fact]
