@@ -31,14 +31,13 @@ public abstract class ViewModelBase<TModel> : ViewModelCore, IViewModel<TModel> 
         }
         var copy = CopyWithValues();
         var result = await OnSaveAsync(copy);
-        if (!IsAccepted(result))
+        var saved = IsAccepted(result);
+        if (saved)
         {
-            StateHasChanged();
-            return false;
+            Model = result as TModel ?? copy;
         }
-        Model = result as TModel ?? copy;
         StateHasChanged();
-        return true;
+        return saved;
     }
 
     public override Task DiscardChangeAsync()
