@@ -19,7 +19,7 @@ public class CreditListViewModelTests
         creditService.ExportCreditsAsync("P", ExportType.Csv, Arg.Is<PaginateQuery>(q => q.PageSize == int.MaxValue)).Returns(export);
         var vm = new CreditListViewModel(userService, billService, creditService)
         {
-            Number = "A7", AmountAllTaxes = "50", StartDateLocal = new(2026, 1, 1), EndDateLocal = new(2026, 1, 31)
+            Number = "A7", AmountAllTaxes = "50", Typology = "Avoir", StartDateLocal = new(2026, 1, 1), EndDateLocal = new(2026, 1, 31)
         };
         await vm.OnInitializedAsync();
         Field[] dates =
@@ -35,6 +35,6 @@ public class CreditListViewModelTests
         Assert.False(vm.ExportItemsOutOfLimits);
         Assert.Same(export, await vm.ExportCreditsAsync(ExportType.Csv, queries[1]));
 
-        Assert.Equal(dates.Prepend(new("Number", Condition.Contains, "A7")).Append(new("AmountAllTaxes", Condition.Contains, "50")), queries[0].Fields);
+        Assert.Equal(dates.Prepend(new("Number", Condition.Contains, "A7")).Append(new("AmountAllTaxes", Condition.Contains, "50")).Append(new("Typology", Condition.Equal, "Avoir")), queries[0].Fields);
     }
 }

@@ -61,6 +61,11 @@ public class CreditListViewModel : ViewModelListBase<CreditModel>, ICreditListVi
             query.Fields.Add(new Field("AmountAllTaxes", Condition.Contains, AmountAllTaxes));
         }
 
+        if (!string.IsNullOrWhiteSpace(Typology))
+        {
+            query.Fields.Add(new Field("Typology", Condition.Equal, Typology));
+        }
+
         var credits = await _billService.GetCreditsAsync(_userService.PcfCode, query);
         Clear();
         AddRange(credits.Datas);
