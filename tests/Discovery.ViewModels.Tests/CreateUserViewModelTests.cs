@@ -66,7 +66,7 @@ public class CreateUserViewModelTests
         Assert.False(await form.ValidateIdentity());
         Assert.Equal(new[] { "Le nom contient des caractères non autorisés." }, Messages("LastName"));
 
-        form.LastName = "D'Artagnan";
+        (form.LastName, form.Profile) = ("D'Artagnan", null);
         Assert.True(await form.ValidateIdentity());
     }
 }

@@ -36,7 +36,7 @@ public static class EditContextExtensions
         // If EditContext don't have asynchronous validation, we continuing with the standard
         // EditContext Validate function.
         if (!_editContextStore.TryGetValue(editContext, out var asyncValidators))
-            return editContext.Validate();
+            return editContext.Validate(fields);
 
         var validationStates = new AsyncValidationState[asyncValidators.Count];
         var validationTasks = new Task<bool>[asyncValidators.Count];
