@@ -35,6 +35,10 @@ public abstract class ViewModelBase<TModel> : ViewModelCore, IViewModel<TModel> 
         if (saved)
         {
             Model = result as TModel ?? copy;
+            if (result is TModel)
+            {
+                ShowModelValues();
+            }
         }
         StateHasChanged();
         return saved;
@@ -42,10 +46,7 @@ public abstract class ViewModelBase<TModel> : ViewModelCore, IViewModel<TModel> 
 
     public override Task DiscardChangeAsync()
     {
-        foreach (var (model, viewModel) in _bindings)
-        {
-            viewModel.SetValue(this, model.GetValue(Model));
-        }
+        ShowModelValues();
         return base.DiscardChangeAsync();
     }
 
@@ -109,6 +110,15 @@ public abstract class ViewModelBase<TModel> : ViewModelCore, IViewModel<TModel> 
             {
                 viewModel.SetValue(this, property.GetValue(model));
             }
+        }
+    }
+
+    /// <summary>The bound view-model properties take the model's values.</summary>
+    private void ShowModelValues()
+    {
+        foreach (var (model, viewModel) in _bindings)
+        {
+            viewModel.SetValue(this, model.GetValue(Model));
         }
     }
 

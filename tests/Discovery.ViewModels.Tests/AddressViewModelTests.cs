@@ -47,6 +47,7 @@ public class AddressViewModelTests
         Assert.True(await form.SaveAsync());
 
         Assert.Equal(("75001", name, "CI", "jean.dupont@entrepri"), (sent.AdrCp, sent.AdrNom, sent.PayCode, sent.AdrModificator));
+        Assert.Equal(("75001", false), (form.AdrCp, form.CanSave()));
     }
 
     [Fact]
@@ -95,5 +96,9 @@ public class AddressViewModelTests
         Assert.Equal(("Erreur lors de la mise à jour de l'adresse", "75 001", 1), (form.Error.ErrorTitle, form.AdrCp, refreshes));
         await leaving(args);
         Assert.True(args.StopPropagation);
+        _address.UpdateAddress("PCF", Arg.Any<AddressModel>()).Returns(true);
+        await form.SaveAsync();
+        await leaving(args = new());
+        Assert.False(args.StopPropagation);
     }
 }
