@@ -28,14 +28,18 @@ public class CompanyNameViewModelTests
     {
         CompanyNameModel sent = null;
         _companyService.UpdateCompanyName(Arg.Do<CompanyNameModel>(m => sent = m)).Returns(500, 200);
+        var beforeAnyFile = new CompanyNameViewModel(Substitute.For<ITierService>(), _companyService, Substitute.For<IModalService>());
+        await beforeAnyFile.OnInitializedAsync();
+        Assert.False(beforeAnyFile.CanSave());
         Assert.False((await Create(CompanyType.Societe, 1, 0)).CanSave());
         Assert.False((await Create(CompanyType.Particulier, 0)).CanSave());
         Assert.True((await Create(CompanyType.Societe, 0)).CanSave());
-        var vm = await Create(CompanyType.Particulier, 1);
+        var vm = await Create(CompanyType.Particulier, 1, 2);
 
         Assert.False(await vm.SaveAsync());
         Assert.Equal("Log : Status code 500", vm.Error.ErrorMessage);
         Assert.True(await vm.SaveAsync());
         Assert.Same(vm.Model, sent);
+        Assert.Equal((CompanyType.Particulier, 1, 2), (sent.CompanyType, sent.OldFiles.Count, sent.NewestFiles.Count));
     }
 }
