@@ -49,7 +49,7 @@ public class LicenceServicesViewModelsTests
     [Fact]
     public async Task Active_backups_are_listed_and_accepted_deletes_refresh_the_space()
     {
-        _backups.GetOnlineBackupFilesSizeAsync("P").Returns(new[] { new OnlineBackupFileSizeModel { UsedSpace = 2, TotalSpace = 3 } });
+        _backups.GetOnlineBackupFilesSizeAsync("P").Returns(new[] { new OnlineBackupFileSizeModel { UsedSpace = 57, TotalSpace = 100 } });
         _backups.GetOnlineBackupsAsync("P", Arg.Do<PaginateQuery>(_queries.Add), default).Returns(TestHelpers.Page(12, new OnlineBackupModel()));
         _backups.DeleteOnlineBackupAsync(default).ReturnsForAnyArgs(200, 206);
         _backups.DeleteOnlineBackupsAsync(default).ReturnsForAnyArgs(200, 206, 500);
@@ -58,7 +58,7 @@ public class LicenceServicesViewModelsTests
 
         await vm.GetOnlineBackupsAsync(0, 10, "Title", SortDirection.Ascending, new(), default);
         Assert.Equal(new Field("State", Condition.Equal, "10"), Assert.Single(_queries[0].Fields));
-        Assert.Equal((1, 12, 66), (vm.Count, vm.TotalItems, vm.FilesUsagePercentage(vm.BackupFilesSize[0])));
+        Assert.Equal((1, 12, 57), (vm.Count, vm.TotalItems, vm.FilesUsagePercentage(vm.BackupFilesSize[0])));
 
         int[] ids = { 1 };
         Assert.True(await vm.DeleteOnlineBackupAsync(1));

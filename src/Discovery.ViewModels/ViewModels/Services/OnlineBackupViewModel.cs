@@ -100,7 +100,7 @@ public class OnlineBackupViewModel : ViewModelListBase<OnlineBackupModel>, IOnli
     }
 
     public int FilesUsagePercentage(OnlineBackupFileSizeModel model)
-        => (int)Math.Floor((((double)model.UsedSpace) / model.TotalSpace) * 100);
+        => (int)Math.Floor(((double)model.UsedSpace * 100) / model.TotalSpace);
 
     private Task<IEnumerable<OnlineBackupFileSizeModel>> GetOnlineBackupFilesSizeAsync()
         => _onlineBackupService.GetOnlineBackupFilesSizeAsync(_userService.PcfCode);
