@@ -14,7 +14,7 @@ public class OpeningTimeHelperTests
     [Fact]
     public void Describes_days_and_months_in_French()
     {
-        var days = new[] { 1, 2, 3, 4, 5 }.Select(d => Open(d, false, 9, 12, 14, 18)).Append(Open(6, false, 9, 12));
+        var days = new[] { 1, 2, 3, 4, 5 }.Select(d => Open(d, false, 9, 12, 14, 18)).Append(Open(6, false, 9, 12)).Append(new OpeningTime { OpeningTimeType = OpeningTimeTypes.Closed });
         var months = new[] { 1, 2, 3, 8 }.Select(m => Open(m, true, 8, 17));
 
         Assert.Equal("du lundi au vendredi de 9h00 à 12h00 et de 14h00 à 18h00 et le samedi de 9h00 à 12h00", OpeningTimeHelper.GetOpeningTimeString(days));

@@ -26,5 +26,5 @@ public static class OpeningTimeExtensions
     /// Regroupe les jours ou mois qui ont les mêmes plages d'ouverture, dans l'ordre de leur première apparition.
     /// </summary>
     public static IEnumerable<IEnumerable<OpeningTime>> Group(this IEnumerable<OpeningTime> openingTimes)
-        => openingTimes.GroupBy(o => string.Join(";", o.OpeningTimeRanges.Select(r => $"{r.StartTime:HH:mm}-{r.EndTime:HH:mm}")));
+        => openingTimes.Where(o => o.OpeningTimeType != OpeningTimeTypes.Closed).GroupBy(o => string.Join(";", o.OpeningTimeRanges.Select(r => $"{r.StartTime:HH:mm}-{r.EndTime:HH:mm}")));
 }
