@@ -80,6 +80,7 @@ public class LicenceServicesViewModelsTests
         await vm.GetComponentsAsync(10, 10);
 
         Assert.Equal(new[] { component, component }, vm);
+        Assert.Equal(25, vm.TotalItems);
         Assert.Equal(10, _queries[1].Skip);
         Assert.Equal(new SortParameter("ComponentName", ListSortDirection.Ascending), Assert.Single(_queries[1].Sorts));
     }
@@ -95,6 +96,6 @@ public class LicenceServicesViewModelsTests
         await vm.GetSoftwareSetupAsync(10, 10);
 
         Assert.Equal(new[] { "Name", "ComputerIndex" }, _queries.Select(q => Assert.Single(q.Sorts).Name));
-        Assert.Equal(2, vm.Count);
+        Assert.Equal((2, 25), (vm.Count, vm.TotalItems));
     }
 }

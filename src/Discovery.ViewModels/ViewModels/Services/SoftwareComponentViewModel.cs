@@ -58,7 +58,7 @@ public class SoftwareComponentViewModel : ViewModelListBase<SoftwareComponentMod
         var response = await _softwareDetailService.GetComponentsAsync(_userService.PcfCode, License, paginateQuery, CancellationToken.None);
 
         AddRange(response.Datas);
-        TotalItems += response.TotalItems;
+        TotalItems = response.TotalItems;
 
         return response.Datas.ToList();
     }

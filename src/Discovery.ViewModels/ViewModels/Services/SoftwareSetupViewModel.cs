@@ -62,7 +62,7 @@ public class SoftwareSetupViewModel : ViewModelListBase<SoftwareSetupModel>, ISo
         var response = await _softwareDetailService.GetSoftwareSetupsAsync(_userService.PcfCode, License, StationCount, FicheTechniqueMaitreId, paginateQuery, CancellationToken.None);
 
         AddRange(response.Datas);
-        TotalItems += response.TotalItems;
+        TotalItems = response.TotalItems;
 
         return response.Datas.ToList();
     }
