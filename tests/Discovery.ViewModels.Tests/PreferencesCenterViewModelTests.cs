@@ -12,6 +12,7 @@ public class PreferencesCenterViewModelTests
     private readonly IUserService _user = Substitute.For<IUserService>();
     private readonly ILoginService _login = Substitute.For<ILoginService>();
     private readonly UserModel _jean = new() { ContactId = 7, FirstName = "Jean", LastName = "Dupont", ProfessionalPhoneNumber = "01", CellPhoneNumber = "06" };
+    private TierModel _tier = new() { PcfCode = "PCF" };
     private readonly AddressModel _company = new() { AdrRue = "1 rue Haute", AdrCp = "69001", AdrVille = "Lyon" };
 
     private async Task<(PreferencesCenterViewModel, PreferencesCenterGroupViewModel, PreferencesCenterNodeViewModel[])> ShowAsync()
@@ -22,7 +23,7 @@ public class PreferencesCenterViewModelTests
         var tier = Substitute.For<ITierService>();
         var address = Substitute.For<IAddressService>();
         var modal = Substitute.For<IModalService>();
-        tier.Tier.Returns(new TierModel { PcfCode = "PCF" });
+        tier.Tier.Returns(_tier);
         address.GetAddressByType("PCF", "Company").Returns(_company);
         modal.ShowModal(null, null).Returns(new ModalResult { State = false });
         _service.Get(7).Returns(new[] { "1", "2", "4" }.Select(k => new PreferencesCenterNodeModel { Key = k, SubKey = k, Category = MailToPhone }).Prepend(new() { Key = "n", Category = Newsletters }));
@@ -76,6 +77,9 @@ public class PreferencesCenterViewModelTests
         (_, group, _) = await ShowAsync();
         var info = group.CannotSubscribeResxInfos[0];
         Assert.Equal(new[] { "BeContactedByErrorAddressUser", "Marie", "Martin" }, info.ResxParams.Prepend(info.Resx));
+        (_, group, _) = await ShowAsync();
+        Assert.Equal("BeContactedByErrorAddressAdmin", group.CannotSubscribeResxInfos[0].Resx);
+        _tier = null;
         (_, group, _) = await ShowAsync();
         Assert.Equal("BeContactedByErrorAddressAdmin", group.CannotSubscribeResxInfos[0].Resx);
     }

@@ -119,7 +119,7 @@ namespace Discovery.ViewModels.ViewModel
                     }
                     else
                     {
-                        var leadAdmins = await _loginService.GetUsersByRole(_tierService.Tier.PcfCode, ProfileHelper.ProfileToString(Profile.LeadAdmin));
+                        var leadAdmins = _tierService.Tier is null ? null : await _loginService.GetUsersByRole(_tierService.Tier.PcfCode, ProfileHelper.ProfileToString(Profile.LeadAdmin));
                         if (leadAdmins == null || !leadAdmins.Any())
                         {
                             yield return ("1", "BeContactedByErrorAddressAdmin", default);
@@ -152,14 +152,14 @@ namespace Discovery.ViewModels.ViewModel
         {
             return x switch
             {
-                SubscriptionCategory.Notifications => -1,
+                SubscriptionCategory.Notifications => x == y ? 0 : -1,
                 SubscriptionCategory.Newsletters => y switch
                 {
                     SubscriptionCategory.MailToPhone => -1,
                     SubscriptionCategory.Notifications => 1,
                     _ => 0
                 },
-                _ => 1
+                _ => x == y ? 0 : 1
             };
         }
     }
