@@ -94,7 +94,7 @@ public static class EditContextExtensions
             if (validationMessageStores == null)
                 continue;
 
-            foreach (var validationMessageStore in validationMessageStores as HashSet<ValidationMessageStore>)
+            foreach (var validationMessageStore in (validationMessageStores as HashSet<ValidationMessageStore>).ToArray())
                 validationMessageStore.Clear();
 
             method.Invoke(validationMessageStores, null);
