@@ -89,7 +89,7 @@ namespace Discovery.ViewModels.ViewModel
 
         private static IEnumerable<TrialVersionsOnLineModel> OrderFunc(IEnumerable<TrialVersionsOnLineModel> collection, string columnName, SortDirection? sortDirection)
         {
-            sortDirection ??= SortDirection.Ascending;
+            sortDirection ??= SortDirection.Descending;
             switch (columnName)
             {
                 case nameof(TrialVersionsOnLineModel.StartDateUtc):
@@ -118,7 +118,7 @@ namespace Discovery.ViewModels.ViewModel
             var result = await _trialVersionsService.CreateTrialVersionsOnLineAsync(model);
             if(result)
             {
-                var pendingCreationModel = new TrialVersionsOnLineModel { ApplicationName = model.ApplicationName.Replace("PRIVIVAN ",""), FolderName = model.FolderName, StartDateUtc = DateTime.Now, EndDateUtc = DateTime.Now.AddDays(30), IsCreating = true, ArticleShortName = model.ArticleShortName};
+                var pendingCreationModel = new TrialVersionsOnLineModel { ApplicationName = model.ApplicationName.Replace("PRIVIVAN ",""), FolderName = model.FolderName, StartDateUtc = DateTime.UtcNow, EndDateUtc = DateTime.UtcNow.AddDays(30), IsCreating = true, ArticleShortName = model.ArticleShortName};
                 _pendingModels.Add(pendingCreationModel);
 
                 if (AvailableDemoArticles.RemoveAll(r => r.ShortName == model.ArticleShortName || (IsSameArticle(r.ShortName, model.ArticleShortName) && r.CountryCode != countryCode)) > 0)
