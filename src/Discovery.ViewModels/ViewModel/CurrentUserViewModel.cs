@@ -94,6 +94,7 @@ namespace Discovery.ViewModels.ViewModel
         {
             base.DisposeManagedResources();
             _authenticationService.AuthenticationChanged -= AuthenticationService_AuthenticationChanged;
+            _userService.PropertyChanged -= UserService_AuthentifiedUserInfoChanged;
         }
     }
 }
