@@ -94,7 +94,7 @@ public class ClientExpertAssociationViewModel : WithFormViewModelBase<ExpertMode
     {
         var expert = model as ExpertModel;
         var res = await _consoleSaasService.AssociateExpert(expert);
-        if (res != 200)
+        if (res != StatusCodes.Status200OK)
         {
             return new ErrorReturn { HasErrors = true, ErrorMessage = "Erreur à définir" };
         }

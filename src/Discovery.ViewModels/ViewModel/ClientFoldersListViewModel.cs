@@ -68,7 +68,7 @@ namespace Discovery.ViewModels.ViewModel
         {
             var ok = true;
             var deleteFoldersresult = await _saasFolderService.DeleteFolders(ids); //204 Noncontent
-            if (deleteFoldersresult != 204)
+            if (deleteFoldersresult != StatusCodes.Status204NoContent)
             {
                 ok = false;
             }
@@ -91,7 +91,7 @@ namespace Discovery.ViewModels.ViewModel
                 expertsPcf.Add(Model.ExpertPcfCode);
             }
             var deleteContactsresult = await _saasUserService.DetachFoldersContactsByPcfCodes(ids, expertsPcf);
-            if (deleteContactsresult != 204)
+            if (deleteContactsresult != StatusCodes.Status204NoContent)
             {
                 ok = false;
             }

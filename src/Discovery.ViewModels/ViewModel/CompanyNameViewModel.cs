@@ -95,7 +95,7 @@ public class CompanyNameViewModel : ViewModelBase<CompanyNameModel>, ICompanyNam
     {
         CompanyNameModel companyNameModel = model as CompanyNameModel;
         var status = await _companyService.UpdateCompanyName(companyNameModel);
-        if (status != 200)
+        if (status != StatusCodes.Status200OK)
         {
             return new ErrorReturn() { HasErrors = true, ErrorMessage = $"Log : Status code {status}" };
         }

@@ -75,7 +75,7 @@ namespace Discovery.ViewModels.ViewModel
         public async Task<bool> RefreshSaasCollab()
         {
             var (status, result) = await _contactService.HasAnySaasCollaborator();
-            if (status == 200)
+            if (status == StatusCodes.Status200OK)
             {
                 HasAnySaasCollaborator = result;
             }

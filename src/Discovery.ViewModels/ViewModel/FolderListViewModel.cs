@@ -26,7 +26,7 @@ namespace Discovery.ViewModels.ViewModel
         {
             var ok = true;
             var ret = await _saasFolderService.DeleteFolders(ids);
-            if (ret != 204) ok = false;
+            if (ret != StatusCodes.Status204NoContent) ok = false;
             return ok;
         }
 
@@ -37,7 +37,7 @@ namespace Discovery.ViewModels.ViewModel
             var ids = models.Cast<SaasFolderModel>().Select(s => s.FolderId).ToArray();
             
             var ret = await _saasFolderService.DeleteFolders(ids);
-            if (ret != 204) ok = false;
+            if (ret != StatusCodes.Status204NoContent) ok = false;
             return !ok ? new ErrorReturn() { HasErrors = true, ErrorMessage = "Erreur à définir" } : ok;
         }
 

@@ -56,7 +56,7 @@ namespace Discovery.ViewModels.ViewModel
         public async Task LoadUserInfo()
         {
             var (status, isCollab) = await _contactService.IsSaasCollaborator(Email);
-            if (status == 200)
+            if (status == StatusCodes.Status200OK)
             {
                 IsSaasCollaborator = isCollab;
             }

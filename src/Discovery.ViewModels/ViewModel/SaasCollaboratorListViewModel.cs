@@ -65,7 +65,7 @@ namespace Discovery.ViewModels.ViewModel
         public async Task<bool> HasAnySaasUser()
         {
             var (status, hasAnySaasCollab) = await _contactService.HasAnySaasCollaborator();
-            return status == 200 && hasAnySaasCollab;
+            return status == StatusCodes.Status200OK && hasAnySaasCollab;
         }
         
         private static List<SortParameter> GetSortParameters(string sortedColumn,

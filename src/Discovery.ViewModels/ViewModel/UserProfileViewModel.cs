@@ -114,8 +114,8 @@ namespace Discovery.ViewModels.ViewModel
                 var authenticatedUser = _userService.AuthentifiedUser;
                 switch (await _loginService.UpdateOtherUser(userModel, authenticatedUser))
                 {
-                    case 200:
-                    case 204: break;
+                    case StatusCodes.Status200OK:
+                    case StatusCodes.Status204NoContent: break;
                     default:
                         return new ErrorReturn { ErrorTitle = "Avertissement", ErrorMessage = "Une erreur est survenue. La fonctionnalité que vous souhaitez utiliser est actuellement indisponible.<br/>Veuillez réessayer ultérieurement." };
                 }

@@ -76,13 +76,13 @@ public class UsersListViewModel : ViewModelListBase<UserModel>, IUsersListViewMo
 		if (count == 1)
 		{
 			var statusCode = await SaasDeleteCollabs(new [] { (models.First() as UserModel).Email });
-			if (statusCode == 204)
+			if (statusCode == StatusCodes.Status204NoContent)
 				ok = await _loginService.DeleteUser((models.First() as UserModel).Id, fromUserId);
 		}
 		else if (count > 1)
 		{
 			var statusCode = await SaasDeleteCollabs((models.Cast<UserModel>().Select(s => s.Email)).ToArray());
-			if (statusCode == 204)
+			if (statusCode == StatusCodes.Status204NoContent)
 			{
 				var toDeleteIds = (models.Cast<UserModel>().Select(s => s.Id)).ToArray();
 

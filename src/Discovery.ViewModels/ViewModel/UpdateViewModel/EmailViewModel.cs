@@ -48,7 +48,7 @@ public class EmailViewModel : WithFormViewModelBase<EmailModel>, IEmailViewModel
 
 		var result = await _loginService.UpdateEmail(tModel);
 
-		return result == 204 ? model : new ErrorReturn();
+		return result == StatusCodes.Status204NoContent ? model : new ErrorReturn();
 	}
 
 	public bool IsAnyDataInForm()

@@ -58,7 +58,7 @@ public class MobilePhoneViewModel : WithFormViewModelBase<MobilePhoneModel>, IMo
 
 		var result = await _loginService.UpdateMobilePhone(tModel);
 
-		return result == 204 ? model : new ErrorReturn();
+		return result == StatusCodes.Status204NoContent ? model : new ErrorReturn();
 	}
 
 	public bool IsAnyDataInForm()

@@ -69,7 +69,7 @@ public class PasswordViewModel : WithFormViewModelBase<PasswordModel>, IPassword
 
 		var result = await _loginService.UpdatePassword(tModel);
 
-		return result == 204 ? model : new ErrorReturn();
+		return result == StatusCodes.Status204NoContent ? model : new ErrorReturn();
 	}
 
 	public void Reset()

@@ -79,7 +79,7 @@ public class OnlineBackupViewModel : ViewModelListBase<OnlineBackupModel>, IOnli
     public async Task<bool> DeleteOnlineBackupAsync(int backupId)
     {
         var httpResponseStatus = await _onlineBackupService.DeleteOnlineBackupAsync(backupId);
-        bool isSuccess = httpResponseStatus == 200;
+        bool isSuccess = httpResponseStatus == StatusCodes.Status200OK;
 
         if (isSuccess is true)
             await RefreshBackupFileSizes();
@@ -91,7 +91,7 @@ public class OnlineBackupViewModel : ViewModelListBase<OnlineBackupModel>, IOnli
     public async Task<bool> DeleteOnlineBackupsAsync(IEnumerable<int> backupIds)
     {
         var httpResponseStatus = await _onlineBackupService.DeleteOnlineBackupsAsync(backupIds);
-        bool isSuccess = httpResponseStatus == 200 || httpResponseStatus == 206;
+        bool isSuccess = httpResponseStatus == StatusCodes.Status200OK || httpResponseStatus == StatusCodes.Status206PartialContent;
 
         if (isSuccess is true)
             await RefreshBackupFileSizes();
