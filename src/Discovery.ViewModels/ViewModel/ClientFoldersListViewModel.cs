@@ -1,3 +1,4 @@
+using Discovery.BusinessLogic.Enumerations;
 using Discovery.BusinessLogic.Models;
 using Discovery.BusinessLogic.Services;
 using Discovery.BusinessLogic.Services.Saas;
@@ -79,7 +80,7 @@ namespace Discovery.ViewModels.ViewModel
         public override async Task<object> OnCreateAsync()
         {
             ExpertPcfCode = _tierService.Tier.PcfCode;
-            return await _saasUserService.GetClientDetails(PcfCodeClient, IsRvd ? "RVD" : "PRE" , IsRvd ? LicNumero : 0);
+            return await _saasUserService.GetClientDetails(PcfCodeClient, IsRvd ? FolderManagementType.Revendeur.Value : FolderManagementType.Prescripteur.Value, IsRvd ? LicNumero : 0);
         }
 
         public async Task<bool> DetachContacts(int[] ids)
