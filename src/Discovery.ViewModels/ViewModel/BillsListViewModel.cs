@@ -84,16 +84,16 @@ public class BillsListViewModel : ViewModelListBase<BillModel>, IBillsListViewMo
 
         if (!string.IsNullOrWhiteSpace(StatusBill))
         {
-            query.Fields.Add(new Field("StatusBill", Condition.Equal, StatusBill.ToString()));
+            query.Fields.Add(new Field("StatusBill", Condition.Equal, StatusBill));
         }
 
         if (!string.IsNullOrWhiteSpace(Typology))
         {
-            query.Fields.Add(new Field("Typology", Condition.Equal, Typology.ToString()));
+            query.Fields.Add(new Field("Typology", Condition.Equal, Typology));
         }
         if (!string.IsNullOrWhiteSpace(PaymentMode))
         {
-            query.Fields.Add(new Field("PaymentMode", Condition.Equal, PaymentMode.ToString()));
+            query.Fields.Add(new Field("PaymentMode", Condition.Equal, PaymentMode));
         }
 
         var result = await billService.GetBillsAsync(userService.PcfCode, query);
@@ -111,7 +111,7 @@ public class BillsListViewModel : ViewModelListBase<BillModel>, IBillsListViewMo
         return result;
     }
 
-    public async Task<ExportDataDto> ExportBillsAsync(ExportType exportType, Privivan.Common.Paginate.PaginateQuery query)
+    public async Task<ExportDataDto> ExportBillsAsync(ExportType exportType, PaginateQuery query)
     {
         query.PageSize = int.MaxValue;
         return await billService.ExportBillsAsync(userService.PcfCode, exportType, query).ConfigureAwait(false);

@@ -87,7 +87,7 @@ public class CreateFolderViewModel : WithFormViewModelBase<CreateFolderModel>, I
 
     public override void OnAfterRender(bool firstRender)
     {
-        if (firstRender == true && ((IWithFormViewModel)this).EditContext == null)
+        if (firstRender && ((IWithFormViewModel)this).EditContext == null)
         {
             throw new InvalidOperationException($"Vous devez fournir une valeur à la propriété '{nameof(IWithFormViewModel.EditContext)}'." +
                 $"Propager le '{typeof(EditContext)}' associé à la vue.");
@@ -137,7 +137,7 @@ public class CreateFolderViewModel : WithFormViewModelBase<CreateFolderModel>, I
 
         var folder = model as CreateFolderModel;
         var artId = discoveryWwwLicenceDtos.FirstOrDefault(l => l.LicenceNumero == int.Parse(folder.LicenceNumber)).ArticleCode;
-        if (artId == null || string.IsNullOrEmpty(artId))
+        if (string.IsNullOrEmpty(artId))
         {
             return StatusCodes.Status400BadRequest;
         }

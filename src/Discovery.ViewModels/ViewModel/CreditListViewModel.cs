@@ -91,7 +91,7 @@ public class CreditListViewModel : ViewModelListBase<CreditModel>, ICreditListVi
         return result;
     }
 
-    public async Task<ExportDataDto> ExportCreditsAsync(ExportType exportType, Privivan.Common.Paginate.PaginateQuery query)
+    public async Task<ExportDataDto> ExportCreditsAsync(ExportType exportType, PaginateQuery query)
     {
         query.PageSize = int.MaxValue;
         return await _creditService.ExportCreditsAsync(_userService.PcfCode, exportType, query).ConfigureAwait(false);

@@ -95,7 +95,7 @@ public class ExpertClientAssociationViewModel : WithFormViewModelBase<ClientMode
 
     public override void OnAfterRender(bool firstRender)
     {
-        if (firstRender == true && ((IWithFormViewModel)this).EditContext == null)
+        if (firstRender && ((IWithFormViewModel)this).EditContext == null)
         {
             throw new InvalidOperationException($"Vous devez fournir une valeur à la propriété '{nameof(IWithFormViewModel.EditContext)}'." +
                 $"Propager le '{typeof(EditContext)}' associé à la vue.");
@@ -106,7 +106,7 @@ public class ExpertClientAssociationViewModel : WithFormViewModelBase<ClientMode
     public override async Task<object> OnCreateAsync()
     {
         var art = await _saasArticleService.GetArticlesAsync();
-        _articlesAsDataSource = art.Where(a => a.PaId == "FR").ToDictionary<DiscoverySaasArticleLibelleDto, string, string>(k => k.ArticleLibelle, v => v.ArticleLibelle);
+        _articlesAsDataSource = art.Where(a => a.PaId == "FR").ToDictionary(k => k.ArticleLibelle, v => v.ArticleLibelle);
 
         return await Task.FromResult(new ClientModel());
     }

@@ -46,15 +46,11 @@ public class FolderCollabAssignViewModel : ViewModelBase<FolderDetailsModel>, IF
 
     public async Task<int> AssociateDissociate(string[] rattacheContacts, string[] detachContacts, string pcfCode, int licNumero)
     {
-        int lin = 0;
-        if (Model.License != null)
-        {
-            lin = (int)Model.License;
-        }
+        var license = Model.License ?? 0;
         DiscoveryAssociateDissociateDto discoveryAssociateDissociateDto = new DiscoveryAssociateDissociateDto()
         {
             PcfCode = IsClientFolder? ClientPcfCode: _tierService.PcfCode,
-            LicNumero = lin,
+            LicNumero = license,
             DetachFolderFromContactsList = detachContacts.Length == 0 ? new Dictionary<int, string[]>() : new Dictionary<int, string[]>{
                 { FolderId, detachContacts }
             },

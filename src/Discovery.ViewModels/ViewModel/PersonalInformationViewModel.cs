@@ -153,9 +153,8 @@ public class PersonalInformationViewModel : ViewModelBase<PersonalInformationMod
             bool stopPropagation = true;
                             
             object modalReturn = (await _modalService.ShowModal(UnsavedModalContent, UnsavedModalOptions)).State;
-            if (modalReturn is bool ret)
+            if (modalReturn is bool @continue)
             {
-                bool @continue = (bool)ret;
                 stopPropagation = !@continue;
             }
 

@@ -202,7 +202,6 @@ namespace Discovery.ViewModels.ViewModel
             }
 
             objModel.Country = Country;
-            objModel.Country = Country;
             var authentifiedUserEmail = _userService.AuthentifiedUser.Email;
             objModel.AdrModificator = authentifiedUserEmail.Length > 20 ? authentifiedUserEmail.Substring(0, 20) : authentifiedUserEmail;
 

@@ -47,8 +47,7 @@ public class ContactsViewModel : WithFormViewModelBase<ContactsModel>, IContacts
 
     public async Task<bool> HasAssistanceService()
     {
-        var result = await _appointmentService.HasAssistanceService();
-        return result;
+        return await _appointmentService.HasAssistanceService();
     }
 
     public async Task<bool> IsContactPremium() => await _appointmentService.IsPremiumClient(_tierService.PcfCode);

@@ -18,7 +18,6 @@ public class NewsListViewModel : ViewModelListBase<NewsModel>, INewsListViewMode
 
     public override async Task<IEnumerable<object>> OnCreateManyAsync()
     {
-        var newsExcerpts = await _newsService.GetLatestNewsExcerptAsync(6);
-        return newsExcerpts;
+        return await _newsService.GetLatestNewsExcerptAsync(6);
     }
 }

@@ -81,7 +81,7 @@ public class OnlineBackupViewModel : ViewModelListBase<OnlineBackupModel>, IOnli
         var httpResponseStatus = await _onlineBackupService.DeleteOnlineBackupAsync(backupId);
         bool isSuccess = httpResponseStatus == StatusCodes.Status200OK;
 
-        if (isSuccess is true)
+        if (isSuccess)
             await RefreshBackupFileSizes();
 
         return isSuccess;
@@ -93,7 +93,7 @@ public class OnlineBackupViewModel : ViewModelListBase<OnlineBackupModel>, IOnli
         var httpResponseStatus = await _onlineBackupService.DeleteOnlineBackupsAsync(backupIds);
         bool isSuccess = httpResponseStatus == StatusCodes.Status200OK || httpResponseStatus == StatusCodes.Status206PartialContent;
 
-        if (isSuccess is true)
+        if (isSuccess)
             await RefreshBackupFileSizes();
 
         return isSuccess;

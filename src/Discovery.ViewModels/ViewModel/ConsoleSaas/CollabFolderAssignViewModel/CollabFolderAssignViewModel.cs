@@ -125,23 +125,19 @@ namespace Discovery.ViewModels.ViewModel.ConsoleSaas.CollabFolderAssignViewModel
 
         public async Task<int> CollabsFoldersAssignments(int[] detachFoldersId, int[] rattachFoldersId)
         {
-            var licNumero = 0;
-            if (int.TryParse(LicenseNumber, out var number))
-            {
-                licNumero = number;
-            }
+            int.TryParse(LicenseNumber, out var licNumero);
 
             DiscoveryAssociateDissociateDto associateDissociateDto = new()
             {
                 PcfCode = RsPcfCode,
                 LicNumero = licNumero,
                 DetachFolderFromContactsList = new Dictionary<int, string[]> { },
-                DetachContactFromFoldersList = (detachFoldersId.Count() > 0) == false ? new Dictionary<string, int[]> { } : new Dictionary<string, int[]>
+                DetachContactFromFoldersList = detachFoldersId.Length == 0 ? new Dictionary<string, int[]> { } : new Dictionary<string, int[]>
                 {
                     { Email, detachFoldersId }
                 },
                 RattachFolderToContactsList = new Dictionary<int, string[]> { },
-                RattachContactToFoldersList = (rattachFoldersId.Count() > 0) == false ? new Dictionary<string, int[]> { } : new Dictionary<string, int[]>
+                RattachContactToFoldersList = rattachFoldersId.Length == 0 ? new Dictionary<string, int[]> { } : new Dictionary<string, int[]>
                 {
                     { Email, rattachFoldersId }
                 },
