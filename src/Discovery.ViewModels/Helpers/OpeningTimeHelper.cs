@@ -60,9 +60,9 @@ public static class OpeningTimeHelper
             joinedOpeningTimes.Add(joinedOpeningTime);
 
             var joinedOpeningTimesIndex = 0;
-            foreach (var joinedOpeningTimes1 in joinedOpeningTimes)
+            foreach (var joinedTime in joinedOpeningTimes)
             {
-                builder.Append(joinedOpeningTimes1.ToString());
+                builder.Append(joinedTime.ToString());
                 if (joinedOpeningTimesIndex < joinedOpeningTimes.Count - 2)
                 {
                     builder.Append(", ");

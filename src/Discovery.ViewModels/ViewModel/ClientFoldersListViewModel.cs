@@ -68,8 +68,8 @@ namespace Discovery.ViewModels.ViewModel
         public async Task<bool> DeleteFolders(int[] ids)
         {
             var ok = true;
-            var deleteFoldersresult = await _saasFolderService.DeleteFolders(ids); //204 Noncontent
-            if (deleteFoldersresult != StatusCodes.Status204NoContent)
+            var deleteFoldersResult = await _saasFolderService.DeleteFolders(ids); //204 Noncontent
+            if (deleteFoldersResult != StatusCodes.Status204NoContent)
             {
                 ok = false;
             }
@@ -91,8 +91,8 @@ namespace Discovery.ViewModels.ViewModel
             {
                 expertsPcf.Add(Model.ExpertPcfCode);
             }
-            var deleteContactsresult = await _saasUserService.DetachFoldersContactsByPcfCodes(ids, expertsPcf);
-            if (deleteContactsresult != StatusCodes.Status204NoContent)
+            var deleteContactsResult = await _saasUserService.DetachFoldersContactsByPcfCodes(ids, expertsPcf);
+            if (deleteContactsResult != StatusCodes.Status204NoContent)
             {
                 ok = false;
             }

@@ -80,14 +80,14 @@ public class ClientRvdAssociationViewModel : WithFormViewModelBase<RevendeurMode
 
     public override async Task<object> OnSaveAsync(object model)
     {
-        var rdv = model as RevendeurModel;
-        var retourCode = await _consoleSaasService.AssociateRvd(rdv);
+        var rvd = model as RevendeurModel;
+        var retourCode = await _consoleSaasService.AssociateRvd(rvd);
         if (retourCode != StatusCodes.Status200OK)
         {
             return new ErrorReturn() { HasErrors = true, ErrorMessage = "Erreur à définir" };
         }
-        await RvdAssociationSent.InvokeAsync(rdv);
-        return rdv;
+        await RvdAssociationSent.InvokeAsync(rvd);
+        return rvd;
     }
 
     private bool HasPendingChanges()

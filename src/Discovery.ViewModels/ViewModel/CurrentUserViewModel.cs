@@ -19,7 +19,7 @@ namespace Discovery.ViewModels.ViewModel
         private readonly IAuthenticationService _authenticationService;
         private readonly ITierService _tierService;
         private readonly IUserService _userService;
-        private const string _ressourceQualifiedName = $"Components.UserInformations.UserProfiles.UserProfile";
+        private const string ClientResourceQualifiedName = $"Components.UserInformations.UserProfiles.UserProfile";
 
         public CurrentUserViewModel(IAuthenticationService authenticationService, ITierService tierService, IUserService userService)
         {
@@ -84,7 +84,7 @@ namespace Discovery.ViewModels.ViewModel
             CompanyName = await _tierService.SetupCompanyName();
             FirstName = _authenticationService.FirstName;
             LastName = _authenticationService.LastName;
-            PrintProfile = StringLocalizerProvider.GetTranslation(_authenticationService.Profile, _ressourceQualifiedName);
+            PrintProfile = StringLocalizerProvider.GetTranslation(_authenticationService.Profile, ClientResourceQualifiedName);
             ContactId = _authenticationService.ContactId;
             // Pour la mise à jour de la date de token
             StateHasChanged();

@@ -66,15 +66,15 @@ public class ExpertClientAssociationViewModel : WithFormViewModelBase<ClientMode
         set => SetProperty(ref _software, value);
     }
 
-    private string _licenceNumber;
+    private string _clientLicenceNumber;
     [LocalizedRegex("^[0-9]*$", "FieldClientLicenceNumberWrongChars", ClientResourceQualifiedName)]
     public string ClientLicenceNumber
     {
-        get => _licenceNumber;
-        set => SetProperty(ref _licenceNumber, value);
+        get => _clientLicenceNumber;
+        set => SetProperty(ref _clientLicenceNumber, value);
     }
 
-    public Dictionary<string, string> _articlesAsDataSource { get; set; }
+    public Dictionary<string, string> ArticlesAsDataSource { get; set; }
     #endregion
 
     #region Interface
@@ -105,8 +105,8 @@ public class ExpertClientAssociationViewModel : WithFormViewModelBase<ClientMode
 
     public override async Task<object> OnCreateAsync()
     {
-        var art = await _saasArticleService.GetArticlesAsync();
-        _articlesAsDataSource = art.Where(a => a.PaId == "FR").ToDictionary(k => k.ArticleLibelle, v => v.ArticleLibelle);
+        var articles = await _saasArticleService.GetArticlesAsync();
+        ArticlesAsDataSource = articles.Where(a => a.PaId == "FR").ToDictionary(k => k.ArticleLibelle, v => v.ArticleLibelle);
 
         return await Task.FromResult(new ClientModel());
     }
@@ -155,9 +155,9 @@ public class ExpertClientAssociationViewModel : WithFormViewModelBase<ClientMode
                || Model.ClientLicenceNumber != ClientLicenceNumber;
     }
 
-    public async Task<IReadOnlyDictionary<string, string>> ArticlesAsDataSourceAsync(string a, int resultCount, CancellationToken token)
+    public async Task<IReadOnlyDictionary<string, string>> ArticlesAsDataSourceAsync(string _, int resultCount, CancellationToken token)
     {
-        return await Task.FromResult(_articlesAsDataSource);
+        return await Task.FromResult(ArticlesAsDataSource);
     }
 
     #endregion

@@ -12,16 +12,16 @@ namespace Discovery.ViewModels.ViewModel
         private readonly ISaasFolderService _saasFolderService;
         private readonly ILoginService _loginService;
         private readonly IContactService _contactService;
-        private readonly ITierService _tiersService;
+        private readonly ITierService _tierService;
 
         public SaasCollaboratorDetailsViewModel(ISaasFolderService saasFolderService, ILoginService loginService, IContactService contactService, ITierService tierService)
         {
             _saasFolderService = saasFolderService;
             _loginService = loginService;
             _contactService = contactService;
-            _tiersService = tierService;
+            _tierService = tierService;
             UserSaasTiersType = tierService.SaasTierType;
-            MyOwnPcfCode = _tiersService.PcfCode;
+            MyOwnPcfCode = _tierService.PcfCode;
         }
         
         public string Number { get; set; }

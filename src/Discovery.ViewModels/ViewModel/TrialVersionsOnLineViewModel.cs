@@ -241,9 +241,9 @@ namespace Discovery.ViewModels.ViewModel
             public int Compare(SaasDemoArticleDto? x, SaasDemoArticleDto? y)
             {
                 //Order Comptability, responsability civil, gestion commerciale, paie, exploitation agricole, controller plus
-                var BUI = ShortNameOrder.IndexOf(x?.ShortName.Substring(0, 3));
-                var ACC = ShortNameOrder.IndexOf(y?.ShortName.Substring(0, 3));
-                return BUI <= ACC ? 1 : -1;
+                var xIndex = ShortNameOrder.IndexOf(x?.ShortName.Substring(0, 3));
+                var yIndex = ShortNameOrder.IndexOf(y?.ShortName.Substring(0, 3));
+                return xIndex <= yIndex ? 1 : -1;
             }
         }
         private class SaasDemoArticleAvailableComparer : IComparer<SaasDemoArticleAvailableDto>
@@ -253,9 +253,9 @@ namespace Discovery.ViewModels.ViewModel
             public int Compare(SaasDemoArticleAvailableDto? x, SaasDemoArticleAvailableDto? y)
             {
                 //Order Comptability, responsability civil, gestion commerciale, paie, exploitation agricole, controller plus
-                var BUI = ShortNameOrder.IndexOf(x?.ShortName.Substring(0, 3));
-                var ACC = ShortNameOrder.IndexOf(y?.ShortName.Substring(0, 3));
-                return BUI.CompareTo(ACC);
+                var xIndex = ShortNameOrder.IndexOf(x?.ShortName.Substring(0, 3));
+                var yIndex = ShortNameOrder.IndexOf(y?.ShortName.Substring(0, 3));
+                return xIndex.CompareTo(yIndex);
             }
         }
 

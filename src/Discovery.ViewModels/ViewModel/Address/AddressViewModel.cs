@@ -273,20 +273,20 @@ namespace Discovery.ViewModels.ViewModel
                 return EmptyFeatureDictionary;
             }
             var bounding = Feature ?? new Feature();
-            var r = await _addressService.Search(searchType, searchWord, resultCount, bounding, token);
-            if (r?.Features == null || !r.Features.Any())
+            var searchResult = await _addressService.Search(searchType, searchWord, resultCount, bounding, token);
+            if (searchResult?.Features == null || !searchResult.Features.Any())
             {
                 return EmptyFeatureDictionary;
             }
             if (Feature == null)
             {
-                var matching = r.Features.FirstOrDefault(MatchingMunicipalityPredicate);
+                var matching = searchResult.Features.FirstOrDefault(MatchingMunicipalityPredicate);
                 if (matching != null)
                 {
                     Feature = matching;
                 }
             }
-            return r.Features.Where(w => valueSelector(w) != null).ToDictionary(k => k, valueSelector);
+            return searchResult.Features.Where(w => valueSelector(w) != null).ToDictionary(k => k, valueSelector);
         }
 
         private static string ZipCodeValueSelector(Feature feature)
