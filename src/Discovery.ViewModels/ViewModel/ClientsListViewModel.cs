@@ -7,7 +7,7 @@ using Privivan.Common.Paginate;
 
 namespace Discovery.ViewModels.ViewModel;
 
-public class ClientsListViewModel : ZalnoMex.Blazor.MVVM.ViewModelListBase<ClientModel>, IClientsListViewModel
+public class ClientsListViewModel : ViewModelListBase<ClientModel>, IClientsListViewModel
 {
     private readonly ITierService _tierService;
     private readonly ISaasUserService _saasUserService;

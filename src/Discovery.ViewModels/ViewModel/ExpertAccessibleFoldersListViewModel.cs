@@ -10,7 +10,7 @@ using Discovery.Dto.Saas;
 
 namespace Discovery.ViewModels.ViewModel
 {
-    public class ExpertAccessibleFoldersListViewModel : ZalnoMex.Blazor.MVVM.ViewModelListBase<SaasFolderModel>, IExpertAccessibleFoldersListViewModel
+    public class ExpertAccessibleFoldersListViewModel : ViewModelListBase<SaasFolderModel>, IExpertAccessibleFoldersListViewModel
     {
         private readonly ISaasFolderService _saasFolderService;
         private readonly ITierService _tierService;
